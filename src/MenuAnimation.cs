@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.Playables;
+
+public class MenuAnimation : MonoBehaviour
+{
+    public PlayableDirector[] elements;
+    /// <summary>
+    /// Static, so it survives scene loads. The directors play only on the first Awake of a run.
+    /// </summary>
+    public static bool Played { get; private set; } = false;
+
+    private void Awake()
+    {
+        if (!Played)
+        {
+            Played = true;
+            foreach (var element in elements)
+            {
+                element.Play();
+            }
+        }
+    }
+}

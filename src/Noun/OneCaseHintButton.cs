@@ -1,0 +1,79 @@
+using System;
+using System.Linq;
+using JetBrains.Annotations;
+using UnityEngine;
+using UnityEngine.UI;
+using Random = System.Random;
+
+namespace Noun
+{
+    [RequireComponent(typeof(Button))]
+    public class OneCaseHintButton : MonoBehaviour
+    {
+        private Button _button;
+        private NounLevelManager _manager;
+        /// <summary>
+        /// Per-instance limit of three uses, separate from the stored hint count that the button
+        /// also checks.
+        /// </summary>
+        private int _uses = 3;
+
+        private void Start()
+        {
+            _manager = Camera.main.GetComponent<NounLevelManager>();
+            _button = GetComponent<Button>();
+            _button.interactable = BetterPlayerPrefs.Prefs.Get<int>("HintCount-OneCase", 3) > 0;
+            
+            _button.onClick.AddListener(() =>
+            {
+                if (_uses <= 0)
+                {
+                    _button.interactable = false;
+                    return;
+                }
+                
+                switch (NounLevelManager.GetCurrentLevel().Type)
+                {
+                    case NounLevelType.Slider:
+                        var other = _manager.Slots.Where(s => !s.IsCorrect()).ToList();
+                        // When one or no slots are still wrong the hint is refused, so it never
+                        // solves the last slot for the player.
+                        if (other.Count <= 1)
+                        {
+                            _button.interactable = false; 
+                            return;
+                        }
+                        
+                        // Next's upper bound is exclusive, so with 3 unsolved slots only indexes 0
+                        // and 1 can be picked.
+                        var slot = other[new Random().Next(0, other.Count - 1)];
+                        _manager.SolveSlot(slot);
+                        
+                        other = _manager.Slots.Where(s => !s.IsCorrect()).ToList();
+                        if(other.Count == 0) _button.interactable = false;
+
+                        break;
+                    case NounLevelType.Match:
+                        var match = FindObjectsOfType<PairHieroglyphic>(false);
+                        // With 4 visible hieroglyphs this picks an index from 0 to 2; the
+                        // exclusive bound leaves the last one out.
+                        var index = new Random().Next(match.Length - 1);
+                        FindObjectsOfType<PairText>()
+                            .Where(c => c.id == match[index].id)
+                            .Select(c => c.gameObject)
+                            .First()
+                            .SetActive(false);
+                        match[index].gameObject.SetActive(false);
+                        
+                        break;
+                }
+                
+                // The stored count is decremented after the hint is applied, whichever level type
+                // ran.
+                BetterPlayerPrefs.Prefs.Set<int>("HintCount-OneCase", BetterPlayerPrefs.Prefs.Get<int>("HintCount-OneCase", 3)-1);
+                _button.interactable = BetterPlayerPrefs.Prefs.Get<int>("HintCount-OneCase", 3) > 0;
+                _uses--;
+            });
+        }
+    }
+}
