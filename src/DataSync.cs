@@ -27,6 +27,8 @@ public class DataSync : MonoBehaviour {
 	public void Start() {
 		StartCoroutine(Syncing());
 		StartCoroutine(SyncingPendingScoreboardElements());
+		StartCoroutine(CacheDailyLevel());
+		StartCoroutine(CachePremiumLevels());
 	}
 
 	private IEnumerator SyncingPendingScoreboardElements() {

@@ -15,6 +15,12 @@ public class MainMenu : MonoBehaviour
     bool _canClick = false;
     Text _premiumText;
 
+    private void Awake()
+    {
+        // Started in Awake, before MenuAnimation's Start marks the intro as played.
+        StartCoroutine(AllowClickAfterAnimation());
+    }
+
     private void Start()
     {
         PresenceManager.UpdatePresence("In main menu", "Idling", DateTimeOffset.Now.ToUnixTimeSeconds());
@@ -33,7 +39,6 @@ public class MainMenu : MonoBehaviour
 
         if (_premiumText != null)
             _premiumText.gameObject.SetActive(Prefs.Get("Premium", false));
-        StartCoroutine(AllowClickAfterAnimation());
         DataSync.RunSync();
     }
 

@@ -5,11 +5,11 @@ public class MenuAnimation : MonoBehaviour
 {
     public PlayableDirector[] elements;
     /// <summary>
-    /// Static, so it survives scene loads. The directors play only on the first Awake of a run.
+    /// Static, so it survives scene loads. The directors play only on the first Start of a run.
     /// </summary>
     public static bool Played { get; private set; } = false;
 
-    private void Awake()
+    private void Start()
     {
         if (!Played)
         {

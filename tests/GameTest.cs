@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Example;
+using StandIn;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts as a new run of the game: empty prefs, the game's static state as at start, the
+/// engine booted on the main menu, and the game's requests sent to the server stand-in.
+/// </summary>
+public abstract class GameTest
+{
+    protected static readonly StandInServer Server = new("1.0.0");
+
+    static GameTest()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        Environment.SetEnvironmentVariable("UNITY_STUB_SERVER", Server.Start(port));
+    }
+
+    /// <summary>Every static field of the game as it stood when the first test began.</summary>
+    static Dictionary<FieldInfo, object> _initial;
+
+    protected GameTest()
+    {
+        PlayerPrefs.DeleteAll();
+        if (_initial == null)
+            _initial = typeof(MainMenu).Assembly.GetTypes()
+                .Where(t => !t.Name.StartsWith("<") && !t.ContainsGenericParameters)
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Where(f => !f.IsLiteral && !f.IsInitOnly)
+                .ToDictionary(f => f, f => f.GetValue(null));
+        foreach (var (field, value) in _initial) field.SetValue(null, value);
+    }
+
+    protected static void Boot(float seconds = 2)
+    {
+        Scenes.Boot();
+        Run(seconds);
+    }
+
+    protected static void Run(float seconds, Func<bool> until = null) => EngineHost.Run(seconds, until);
+
+    /// <summary>Runs until the scene is loaded, failing after 20 s of engine time.</summary>
+    protected static void RunUntilScene(string scene)
+    {
+        Run(20, () => EngineHost.ActiveScene.name == scene);
+        Assert.Equal(scene, EngineHost.ActiveScene.name);
+        Run(0.1f);
+    }
+
+    protected static GameObject Find(string name) => GameObject.Find(name);
+
+    protected static T Find<T>(string name) => Find(name).GetComponent<T>();
+
+    protected static void Click(string name) => Click(Find(name));
+
+    protected static void Click(GameObject button)
+    {
+        button.GetComponent<Button>().OnPointerClick(new PointerEventData());
+        Run(0.1f);
+    }
+
+    protected static bool Logged(string text) => EngineHost.Log.Any(l => l.Contains(text));
+}
