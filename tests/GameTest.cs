@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using BetterPlayerPrefs;
+using RalviFen;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -23,11 +26,17 @@ public abstract class GameTest
 
     static GameTest()
     {
+        Environment.SetEnvironmentVariable("UNITY_STUB_SERVER", Server.Start(FreePort()));
+        TestScenes.Define();
+    }
+
+    protected static int FreePort()
+    {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         var port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
-        Environment.SetEnvironmentVariable("UNITY_STUB_SERVER", Server.Start(port));
+        return port;
     }
 
     /// <summary>Every static field of the game as it stood when the first test began.</summary>
@@ -61,6 +70,12 @@ public abstract class GameTest
         Run(0.1f);
     }
 
+    protected static void Open(string scene)
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
+        RunUntilScene(scene);
+    }
+
     protected static GameObject Find(string name) => GameObject.Find(name);
 
     protected static T Find<T>(string name) => Find(name).GetComponent<T>();
@@ -74,4 +89,35 @@ public abstract class GameTest
     }
 
     protected static bool Logged(string text) => EngineHost.Log.Any(l => l.Contains(text));
+
+    /// <summary>Runs one of the game's request coroutines to its end.</summary>
+    protected static void Await(IEnumerator routine)
+    {
+        var done = false;
+        new GameObject("Requests").AddComponent<MonoBehaviour>().StartCoroutine(Wrap());
+        Run(20, () => done);
+        Assert.True(done);
+
+        IEnumerator Wrap()
+        {
+            yield return routine;
+            done = true;
+        }
+    }
+
+    /// <summary>A new account on the server stand-in, signed in as the login screen does.</summary>
+    protected static string SignIn()
+    {
+        var pseudo = "p" + Guid.NewGuid().ToString("N")[..10];
+        var register = new Register();
+        Await(register.Post(ApiMode.Release, pseudo, pseudo + "@mail.example", "secret1"));
+        var data = new UserData();
+        Await(data.Get(ApiMode.Release, pseudo));
+        Prefs.Set("AccountToken", register.Token, true);
+        Prefs.Set("UserID", data.Result.ID);
+        Prefs.Set("Pseudo", pseudo);
+        return pseudo;
+    }
+
+    protected static void Type(string field, string text) => Find<InputField>(field).text = text;
 }

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using UnityEngine.Events;
+using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -18,7 +19,6 @@ namespace UnityEngine
         internal static readonly List<Coroutine> Coroutines = new();
         internal static readonly List<Object> ToDestroy = new();
         internal static readonly HashSet<KeyCode> Keys = new();
-        static readonly List<GameObject> Pending = new();
         static bool _loading;
         static int? _sceneToLoad;
         static int _frame;
@@ -54,13 +54,15 @@ namespace UnityEngine
 
         public static void Press(KeyCode key) => Keys.Add(key);
 
-        /// <summary>Steps frames of dt seconds until the clock has moved by seconds or until holds.</summary>
+        /// <summary>Steps frames of dt seconds until the clock has moved by seconds or until holds. In real
+        /// time each frame lasts dt; else the clock waits for the web requests in flight.</summary>
         public static void Run(float seconds, Func<bool> until = null, float dt = 0.02f, bool realTime = false)
         {
             for (var end = Time.time + seconds; Time.time < end && !(until?.Invoke() ?? false);)
             {
                 Frame(dt);
-                Thread.Sleep(realTime ? (int)(dt * 1000) : 1);
+                if (realTime) Thread.Sleep((int)(dt * 1000));
+                else SpinWait.SpinUntil(() => UnityWebRequest.InFlight == 0, 10000);
             }
         }
 
@@ -157,8 +159,8 @@ namespace UnityEngine
             {
                 _loading = false;
             }
-            foreach (var go in Pending.ToList()) Awaken(go);
-            Pending.Clear();
+            // As the scene's objects all exist before any Awake, they wake in the order they were made.
+            foreach (var go in Objects.Where(g => g.activeInHierarchy).ToList()) AwakeComponents(go);
         }
 
         static void DestroyTree(GameObject go)
@@ -177,22 +179,22 @@ namespace UnityEngine
             foreach (Transform child in go.transform) MakePrefab(child.gameObject);
         }
 
-        /// <summary>Calls Awake on the components of an active object that have not had it yet.</summary>
+        /// <summary>Calls Awake on the components of an active object and its children that have not had
+        /// it yet; while a scene loads, Awake waits until the host has laid the scene out.</summary>
         internal static void Awaken(GameObject go)
         {
-            if (go.prefab || go.destroyed) return;
-            if (_loading)
-            {
-                Pending.Add(go);
-                return;
-            }
-            if (!go.activeInHierarchy) return;
+            if (go.prefab || go.destroyed || _loading || !go.activeInHierarchy) return;
+            AwakeComponents(go);
+            foreach (Transform child in go.transform) Awaken(child.gameObject);
+        }
+
+        static void AwakeComponents(GameObject go)
+        {
             foreach (var mb in go.components.OfType<MonoBehaviour>().Where(m => !m.awoken).ToList())
             {
                 mb.awoken = true;
                 Safe(() => mb.Call("Awake"));
             }
-            foreach (Transform child in go.transform) Awaken(child.gameObject);
         }
 
         /// <summary>Copies a hierarchy with its components and their serialized fields; references into
@@ -201,10 +203,11 @@ namespace UnityEngine
         {
             var map = new Dictionary<Object, Object>();
             var copy = CopyTree(original, map);
+            copy.name += "(Clone)";
             foreach (var pair in map.Where(p => p.Key is Component && p.Key is not Transform))
                 for (var t = pair.Key.GetType(); t != typeof(Component); t = t.BaseType)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                        if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
                             f.SetValue(pair.Value, Map(f.GetValue(pair.Key), map));
             if (parent is null) Awaken(copy);
             else copy.transform.SetParent(parent, false);

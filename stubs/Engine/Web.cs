@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
@@ -44,6 +45,7 @@ namespace UnityEngine.Networking
         }
 
         static readonly HttpClient Client = new();
+        internal static int InFlight;
         readonly Dictionary<string, string> _headers = new();
 
         public string url { get; }
@@ -74,6 +76,7 @@ namespace UnityEngine.Networking
 
         async Task Send()
         {
+            Interlocked.Increment(ref InFlight);
             var target = new UriBuilder(url);
             if (Environment.GetEnvironmentVariable("UNITY_STUB_SERVER") is { Length: > 0 } server)
             {
@@ -96,6 +99,10 @@ namespace UnityEngine.Networking
             {
                 result = Result.ConnectionError;
                 error = e.Message;
+            }
+            finally
+            {
+                Interlocked.Decrement(ref InFlight);
             }
         }
 

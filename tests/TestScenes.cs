@@ -1,0 +1,193 @@
+using System;
+using System.Linq;
+using DevMode;
+using DranoNex;
+using Noun;
+using Noun.Tutorials;
+using Obvitor;
+using UnityEngine;
+using UnityEngine.UI;
+using static Example.Scenes;
+
+/// <summary>The objects each scene holds, with the names and components that its scripts look up.</summary>
+public static class TestScenes
+{
+    public static void Define()
+    {
+        Layouts["Error"] = () => Make("ErrorText", Canvas(), typeof(Text), typeof(ErrorText));
+        Layouts["Login"] = Login;
+        Layouts["Register"] = RegisterPage;
+        Layouts["TalmeroAccount"] = Account;
+        Layouts["EnablePremium"] = EnablePremium;
+        Layouts["NounLevelsMap"] = Map;
+        Layouts["NounLevel"] = Level;
+    }
+
+    static GameObject Inactive(GameObject go)
+    {
+        go.SetActive(false);
+        return go;
+    }
+
+    static GameObject Prefab(string name, params Type[] components)
+    {
+        var prefab = EngineHost.Prefab(name);
+        foreach (var type in components) prefab.AddComponent(type);
+        return prefab;
+    }
+
+    static void Login()
+    {
+        var canvas = Canvas();
+        var page = Add<LoginPage>("LoginPage", canvas);
+        page.username = Add<InputField>("Username", canvas);
+        page.password = Add<InputField>("Password", canvas);
+        page.falsePasswordText = Inactive(Make("FalsePassword", canvas, typeof(Text)));
+        Button("Login", canvas, page.Login);
+        Button("Register", canvas, page.LoadRegisterScene);
+    }
+
+    static void RegisterPage()
+    {
+        var canvas = Canvas();
+        var page = Add<RegisterPage>("RegisterPage", canvas);
+        page.email = Add<InputField>("Email", canvas);
+        page.username = Add<InputField>("Username", canvas);
+        page.password = Add<InputField>("Password", canvas);
+        page.falsePasswordText = Inactive(Make("FalsePassword", canvas, typeof(Text)));
+        Button("Register", canvas, page.Register);
+    }
+
+    static void Account()
+    {
+        var canvas = Canvas();
+        var account = Add<TalmeroAccountCanvas>("Account", canvas);
+        account.pseudo = Add<Text>("Pseudo", canvas);
+        account.avatar = Add<Image>("Avatar", canvas);
+        account.giftButton = Button("Gift", canvas);
+        account.giftField = Add<InputField>("GiftField", canvas);
+        account.errorText = Add<Text>("GiftMessage", canvas);
+        account.premiumButton = Button("Premium", canvas, account.Premium);
+        Button("Disconnect", canvas, account.Disconnect);
+        Button("ManageAccount", canvas, account.ManageAccount);
+    }
+
+    static void EnablePremium()
+    {
+        var canvas = Canvas();
+        var page = Add<EnablePremiumCanvas>("EnablePremium", canvas);
+        page.premiumCode = Add<InputField>("Code", canvas);
+        page.incorrectCode = Inactive(Make("IncorrectCode", canvas, typeof(Text))).GetComponent<Text>();
+        Button("Enable", canvas, page.EnableCode);
+        Button("GetCode", canvas, page.GetCode);
+    }
+
+    static void Map()
+    {
+        var canvas = Canvas();
+        Make("Levels", null, typeof(NounCampagne), typeof(NounPairMatch));
+        var buttons = Enumerable.Range(0, 15).Select(i =>
+        {
+            var button = Add<NounLevelButton>("Level" + i, canvas, typeof(Image), typeof(Button), typeof(CanvasGroup), typeof(Animator));
+            foreach (var child in new[] { "Star1", "Star2", "Star3" }) Make(child, button.transform, typeof(Image));
+            Make("Text", button.transform, typeof(Text));
+            return button;
+        }).ToArray();
+        foreach (var (name, direction) in new[] { ("Right", NounFlecheMap.Direction.Droite), ("Left", NounFlecheMap.Direction.Gauche) })
+        {
+            var arrow = Add<NounFlecheMap>(name, canvas, typeof(Image), typeof(Button));
+            arrow.direction = direction;
+            arrow.levelsButtons = buttons;
+        }
+    }
+
+    static void Level()
+    {
+        var canvas = Canvas();
+        var m = GameObject.Find("Main Camera").AddComponent<NounLevelManager>();
+        m.canvas = canvas.GetComponent<Canvas>();
+        var type0 = Inactive(Make("Type0Content", canvas));
+        var type1 = Inactive(Make("Type1Content", canvas));
+        m.typesContents = new[] { type0, type1 };
+        m.toMemorizeParent = Make("ToMemorize", canvas);
+        m.toPlayParent = Make("ToPlay", type0.transform);
+        m.pairsParent = Make("Pairs", type1.transform);
+
+        m.cardToMemorizePrefab = Prefab("CardToMemorize", typeof(CaseToMemorize));
+        Make("Text", m.cardToMemorizePrefab.transform, typeof(Text));
+        m.fixedCardPrefab = Prefab("FixedCard", typeof(FixedCase));
+        m.emptySlotPrefab = Prefab("Slot", typeof(DragSlot));
+        Make("Text", m.emptySlotPrefab.transform, typeof(Text));
+        m.userCardPrefab = Prefab("Card", typeof(DragCard));
+        m.hieroglyphicPair = Prefab("PairHieroglyphic", typeof(Image), typeof(PairHieroglyphic));
+        m.textPair = Prefab("PairText", typeof(Image), typeof(PairText));
+        Make("Text", m.textPair.transform, typeof(Text));
+        foreach (var prefab in new[] { m.cardToMemorizePrefab, m.fixedCardPrefab, m.userCardPrefab, m.hieroglyphicPair })
+            Make("Image", prefab.transform, typeof(Image));
+
+        var pause = Make("PausePanel", canvas, typeof(PanelTransitions), typeof(WinMenu));
+        m.pausePanel = pause;
+        Button("Continue", pause.transform, pause.GetComponent<WinMenu>().Continue);
+        var skip = Add<SkipButton>("Skip", pause.transform, typeof(Image), typeof(Button), typeof(CanvasGroup));
+        skip.coinIcon = Make("CoinIcon", skip.transform);
+        skip.adIcon = Make("AdIcon", skip.transform);
+        m.skipButton = skip.GetComponent<Button>();
+        var win = Inactive(Make("WinPanel", canvas, typeof(WinMenu)));
+        m.winPanel = win;
+        foreach (var text in new[] { "Time", "Moves", "Score", "CoinsText", "BestScore" }) Make(text, win.transform, typeof(Text));
+        foreach (var star in new[] { "Star1", "Star2", "Star3" }) Make(star, win.transform, typeof(Image));
+        var winMenu = win.GetComponent<WinMenu>();
+        Button("Replay", win.transform, winMenu.Replay);
+        Button("Menu", win.transform, winMenu.Menu);
+        Button("Play", win.transform, winMenu.Play);
+        m.nextLevelButton = Button("NextLevel", win.transform);
+        m.spinnerPanel = Make("Spinner", canvas);
+
+        var slider = new[] { ("CLeft", -200), ("CPrim", 0), ("CRight", 200), ("CM", 400) }.Select(c =>
+        {
+            var card = Make(c.Item1, type0.transform, typeof(Image), typeof(Button), typeof(CanvasGroup));
+            card.transform.localPosition = new Vector3(c.Item2, 500, 0);
+            Make("Image", card.transform, typeof(Image));
+            return card;
+        }).ToArray();
+        (m.cLeft, m.cPrim, m.cRight, m.cM) = (slider[0], slider[1], slider[2], slider[3]);
+        Button("Submit", type0.transform, m.Submit);
+        m.toast = Inactive(Make("Toast", canvas));
+        m.hints = Make("Hints", canvas);
+        Make("OneCase", m.hints.transform, typeof(OneCaseHintButton));
+        Make("CleanCards", m.hints.transform, typeof(CleanCardsHintButton));
+        Make("ShowText", m.hints.transform, typeof(ShowTextHintButton));
+        m.task = Add<Text>("Task", canvas, typeof(TextTranslator));
+        Make("LevelText", canvas, typeof(Text)).tag = "LevelText";
+
+        m.tutoParent = Make("Tutorials", canvas);
+        var pairMatch = Prefab("TutoPairMatch");
+        var panel2 = Add<Tuto1Panel2>("Panel2", pairMatch.transform);
+        panel2.panel3 = Inactive(Make("Panel3", pairMatch.transform));
+        panel2.arrowsPrefab = Prefab("Arrows");
+        var level1 = Prefab("TutoLevel1");
+        var panel4 = Add<Tuto2Panel4>("Panel4", level1.transform);
+        var panel5 = Add<Tuto2Panel5>("Panel5", level1.transform);
+        panel4.panel5 = Inactive(panel5.gameObject);
+        panel5.panel6 = Inactive(Make("Panel6", level1.transform));
+        m.tutorialsPrefabs = new[] { pairMatch, level1, Prefab("TutoLevel5") };
+
+        Make("Warning", null, typeof(AudioSource));
+        Make("Clic", null, typeof(AudioSource));
+        Make("Timer", canvas, typeof(Text), typeof(Timer));
+        Add<GamePause>("GamePause", canvas).pausePanel = pause;
+        Make("Return", canvas, typeof(Image), typeof(Button), typeof(ReturnButton));
+        Make("MusicPlayer", null, typeof(MusicPlayer));
+        var scoreboard = Add<Noun.Scoreboard>("Scoreboard", canvas);
+        scoreboard.scrollLeaderboard = Inactive(Make("Leaderboard", canvas));
+        scoreboard.leaderboardElements = Enumerable.Range(0, 3).Select(i =>
+        {
+            var row = Inactive(Make("Row" + i, scoreboard.scrollLeaderboard.transform));
+            Make("Avatar", row.transform, typeof(Image));
+            Make("Pseudo", row.transform, typeof(Text));
+            Make("Score", row.transform, typeof(Text));
+            return row;
+        }).ToArray();
+        Button("ShowScoreboard", canvas, scoreboard.ShowScoreboard);
+    }
+}
