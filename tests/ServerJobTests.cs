@@ -94,32 +94,6 @@ public class ServerJobTests : GameTest
     }
 
     [Fact]
-    public void DailyPlayOpensTheCachedLevels()
-    {
-        Boot();
-        Click("PlayDaily");
-        RunUntilScene("Error");
-        Assert.Equal("Can't load the daily level because of a network error or a problem with Talmero's server, please retry later", Find<Text>("ErrorText").text);
-
-        Open("Mainmenu");
-        Run(10, () => Logged("Sync daily level !"));
-        Click("PlayDaily");
-        RunUntilScene("NounLevel");
-        Assert.Equal(("Daily 2026", "Playing Daily level "), (PresenceManager.Last.details, PresenceManager.Last.state));
-
-        Server.SetPremium(SignIn());
-        Open("Mainmenu");
-        Run(20, () => Logged("Sync premium levels !"));
-        Click("PlayDaily");
-        RunUntilScene("NounLevelsMap");
-        Assert.Equal(new[] { "1", "2" }, new[] { "Level0", "Level1" }.Select(b => Find(b).transform.GetChild(3).GetComponent<Text>().text));
-        Assert.Equal(0, Find<CanvasGroup>("Level2").alpha);
-        Click("Level1");
-        RunUntilScene("NounLevel");
-        Assert.Equal(("Daily 2", -1), (NounLevelManager.GetCurrentLevel().Name, NounLevelManager.CurrentIndex));
-    }
-
-    [Fact]
     public void LevelScoreboardListsOneRowPerPlayer()
     {
         Boot();

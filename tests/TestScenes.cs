@@ -89,8 +89,8 @@ public static class TestScenes
         var buttons = Enumerable.Range(0, 15).Select(i =>
         {
             var button = Add<NounLevelButton>("Level" + i, canvas, typeof(Image), typeof(Button), typeof(CanvasGroup), typeof(Animator));
-            foreach (var child in new[] { "Star1", "Star2", "Star3" }) Make(child, button.transform, typeof(Image));
             Make("Text", button.transform, typeof(Text));
+            foreach (var child in new[] { "Star1", "Star2", "Star3" }) Make(child, button.transform, typeof(Image));
             return button;
         }).ToArray();
         foreach (var (name, direction) in new[] { ("Right", NounFlecheMap.Direction.Droite), ("Left", NounFlecheMap.Direction.Gauche) })
@@ -124,10 +124,16 @@ public static class TestScenes
         Make("Text", m.textPair.transform, typeof(Text));
         foreach (var prefab in new[] { m.cardToMemorizePrefab, m.fixedCardPrefab, m.userCardPrefab, m.hieroglyphicPair })
             Make("Image", prefab.transform, typeof(Image));
+        var (highlighted, normal, wrong) = (new Sprite { name = "highlighted" }, new Sprite { name = "normal" }, new Sprite { name = "wrong" });
+        var glyph = m.hieroglyphicPair.GetComponent<PairHieroglyphic>();
+        (glyph.highlighted, glyph.normal, glyph.wrong) = (highlighted, normal, wrong);
+        var pairText = m.textPair.GetComponent<PairText>();
+        (pairText.highlighted, pairText.normal, pairText.wrong) = (highlighted, normal, wrong);
 
         var pause = Make("PausePanel", canvas, typeof(PanelTransitions), typeof(WinMenu));
         m.pausePanel = pause;
         Button("Continue", pause.transform, pause.GetComponent<WinMenu>().Continue);
+        Button("Replay", pause.transform, pause.GetComponent<WinMenu>().Replay);
         var skip = Add<SkipButton>("Skip", pause.transform, typeof(Image), typeof(Button), typeof(CanvasGroup));
         skip.coinIcon = Make("CoinIcon", skip.transform);
         skip.adIcon = Make("AdIcon", skip.transform);

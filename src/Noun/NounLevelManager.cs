@@ -272,7 +272,7 @@ namespace Noun
             else
             {
                 // Skip is removed when the next level is already playable.
-                if (BetterPlayerPrefs.Prefs.Get("isPlayable-" + (CurrentIndex + 1), 0) == 1)
+                if (BetterPlayerPrefs.Prefs.Get("isPlayable" + (_currentLevel.Type == 0 ? "" : "PM") + "-" + (CurrentIndex + 1), 0) == 1)
                 {
                     Destroy(skipButton.gameObject);
                 }
@@ -947,11 +947,15 @@ namespace Noun
                         stars + BetterPlayerPrefs.Prefs.Get("total-stars", 0));
                 }
             }
+            else if (BetterPlayerPrefs.Prefs.Get("stars-" + _currentLevel.Name, 0) < stars)
+            {
+                // A level without index, such as a daily one, keeps its stars by name.
+                BetterPlayerPrefs.Prefs.Set("stars-" + _currentLevel.Name, stars);
+            }
 
             if (CurrentIndex != -1)
             {
-                // Unlock key includes "PM" for pair levels, while the skip check in InitializeGame
-                // reads "isPlayable-" with no type marker.
+                // Unlock key includes "PM" for pair levels.
                 BetterPlayerPrefs.Prefs.Set(
                     "isPlayable" + (_currentLevel.Type == 0 ? "" : "PM") + "-" + (CurrentIndex + 1), 1);
             }
