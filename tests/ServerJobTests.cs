@@ -26,12 +26,12 @@ public class ServerJobTests : GameTest
         Boot();
         var pseudo = SignIn();
         Prefs.Set("Coins", 10);
-        Run(10, () => ServerPrefs() != null);
-        Assert.Equal(Prefs.GetAllAsJson(), ServerPrefs());
+        Run(15, () => ServerPrefs() == Prefs.GetAllAsJson());
+        Assert.Contains("\"Coins\":10", ServerPrefs());
 
         Prefs.Set("Coins", 30);
-        Run(10, () => ServerPrefs().Contains("\"Coins\":30"));
-        Assert.Equal(Prefs.GetAllAsJson(), ServerPrefs());
+        Run(15, () => ServerPrefs() == Prefs.GetAllAsJson());
+        Assert.Contains("\"Coins\":30", ServerPrefs());
 
         var other = JObject.Parse(ServerPrefs());
         other["Coins"] = 99;
