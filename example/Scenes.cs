@@ -67,6 +67,7 @@ namespace Example
             background.background = background.GetComponent<Image>();
             Make("PremiumText", canvas, typeof(Text)).GetComponent<Text>().text = "Premium";
             Make("TextureCache", null, typeof(TextureCache));
+            Make("MusicPlayer", null, typeof(MusicPlayer));
             var animation = Add<MenuAnimation>("MenuAnimation", canvas);
             animation.elements = new[] { Add<PlayableDirector>("Logo", animation.transform), Add<PlayableDirector>("Buttons", animation.transform) };
             Add<MainMenuDevMode>("MainMenuDevMode", canvas).button = Button("DevMenu", canvas);

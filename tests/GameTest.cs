@@ -45,12 +45,14 @@ public abstract class GameTest
     protected GameTest()
     {
         PlayerPrefs.DeleteAll();
+        var types = typeof(MainMenu).Assembly.GetTypes().Where(t => !t.Name.StartsWith("<") && !t.ContainsGenericParameters).ToList();
         if (_initial == null)
-            _initial = typeof(MainMenu).Assembly.GetTypes()
-                .Where(t => !t.Name.StartsWith("<") && !t.ContainsGenericParameters)
-                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+        {
+            types.ForEach(t => System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle));
+            _initial = types.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 .Where(f => !f.IsLiteral && !f.IsInitOnly)
                 .ToDictionary(f => f, f => f.GetValue(null));
+        }
         foreach (var (field, value) in _initial) field.SetValue(null, value);
     }
 

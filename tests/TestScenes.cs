@@ -8,6 +8,7 @@ using Obvitor;
 using UnityEngine;
 using UnityEngine.UI;
 using static Example.Scenes;
+using static UnityEngine.GameObject;
 
 /// <summary>The objects each scene holds, with the names and components that its scripts look up.</summary>
 public static class TestScenes
@@ -21,6 +22,113 @@ public static class TestScenes
         Layouts["EnablePremium"] = EnablePremium;
         Layouts["NounLevelsMap"] = Map;
         Layouts["NounLevel"] = Level;
+        Layouts["About"] = About;
+        Layouts["Dictionnary"] = Dictionary;
+        Layouts["ObvitorPage"] = Shop;
+        Layouts["LanguageChanger"] = Languages;
+        Layouts["DevMenu"] = DevMenu;
+        Layouts["AppInfo"] = () => Make("AppInfo", Canvas(), typeof(Text), typeof(AppInfoText));
+        Layouts["ResourceViewer"] = () =>
+        {
+            var viewer = Add<ResourceViewer>("View", Canvas(), typeof(Button));
+            viewer.path = Add<InputField>("Path", viewer.transform);
+            viewer.target = Add<Image>("Target", viewer.transform);
+        };
+        Layouts["CustomNounLevel"] = () =>
+        {
+            var canvas = Canvas();
+            Add<NounJSONCLbutton>("PlayJson", canvas, typeof(Button)).inputField = Add<InputField>("Json", canvas);
+        };
+    }
+
+    /// <summary>The about screen, with the screen parts and the dev-mode switch.</summary>
+    static void About()
+    {
+        var canvas = Canvas();
+        var button = Button("IconButton", canvas);
+        Make("Icon", button.transform, typeof(ButtonIcon));
+        Make("Upper", canvas, typeof(InputField), typeof(MajsInputField));
+        Make("Return", canvas, typeof(Button), typeof(ReturnButton));
+        Make("Back", canvas, typeof(AnyCanvasReturn));
+        Make("Pinned", canvas, typeof(DontMove)).transform.localPosition = new Vector3(5, 5, 0);
+        Make("Egg", canvas, typeof(Button), typeof(EasterEgg));
+        Make("DevSwitch", canvas, typeof(Button), typeof(DevModeEnableButton));
+    }
+
+    static void Dictionary()
+    {
+        var canvas = Canvas();
+        var cards = Enumerable.Range(0, 3).Select(i =>
+        {
+            var card = Add<CaseToMemorize>("Card" + i, canvas);
+            Make("Text", card.transform, typeof(Text));
+            Make("Image", card.transform, typeof(Image));
+            return card;
+        }).ToArray();
+        foreach (var (name, increment) in new[] { ("Previous", -1), ("Next", 1) })
+        {
+            var arrow = Add<DictionnaryArrow>(name, canvas);
+            (arrow.increment, arrow.cards) = (increment, cards);
+        }
+    }
+
+    static void Shop()
+    {
+        var canvas = Canvas();
+        Make("Text", Make("Coins", canvas, typeof(Coins)).transform, typeof(Text));
+        var poor = Inactive(Make("NotEnough", canvas));
+        var hint = Add<HintMarket>("OneCaseMarket", canvas);
+        (hint.key, hint.price, hint.vousEtesPauvre) = ("HintCount-OneCase", 50, poor);
+        hint.ownedCount = Add<Text>("Owned", hint.transform);
+        hint.buyButton = Button("Buy", hint.transform);
+        var player = Add<AudioSource>("Preview", canvas);
+        var tracks = Enumerable.Range(0, 3).Select(i =>
+        {
+            var track = Add<ObvitorMusicElement>("Track" + i, canvas, typeof(Button));
+            (track.vousEtesPauvre, track.musicPlayer) = (poor, player);
+            Make("Text", track.transform, typeof(Text));
+            Make("Skinimage", track.transform, typeof(Image), typeof(Button));
+            return track;
+        }).ToArray();
+        foreach (var (name, increment) in new[] { ("PreviousTrack", -1), ("NextTrack", 1) })
+        {
+            var arrow = Add<ObvitorMusicArrow>(name, canvas);
+            (arrow.increment, arrow.elements) = (increment, tracks);
+        }
+        var tabs = new[] { "HintsTab", "MusicsTab" }.Select(name =>
+        {
+            var tab = Add<Tab>(name, canvas);
+            (tab.content, tab.text) = (Make(name + "Content", canvas), Add<Text>(name + "Text", tab.transform));
+            return tab;
+        }).ToArray();
+        (tabs[0].otherTabs, tabs[1].otherTabs) = (new[] { tabs[1] }, new[] { tabs[0] });
+        var hintPanel = Make("HintPanel", canvas, typeof(CanvasGroup));
+        var close = Add<CloseHintPanel>("CloseHint", hintPanel.transform, typeof(Button));
+        close.GetComponent<Button>().onClick.AddListener(() => close.Close(hintPanel.GetComponent<CanvasGroup>()));
+    }
+
+    static void Languages()
+    {
+        var canvas = Canvas();
+        var parent = Add<RadioButtonsParent>("Languages", canvas);
+        parent.childs = new[] { "english", "french", "arabic", "german", "spanish" }
+            .Select(name => Add<RadioButton>(name, canvas, typeof(Image), typeof(Button))).ToArray();
+        foreach (var radio in parent.childs)
+            (radio.buttons, radio.on, radio.off) = (parent.childs.Select(c => c.GetComponent<Button>()).ToArray(), new Sprite { name = "on" }, new Sprite { name = "off" });
+        Add<LanguageChanger>("Changer", canvas).lang = parent;
+        Add<Text>("Label", canvas, typeof(TextTranslator)).text = "Level 3";
+        Find("Label").GetComponent<Text>().alignment = TextAnchor.MiddleCenter;
+        var fixedLabel = Add<Text>("Fixed", canvas, typeof(TextTranslator));
+        (fixedLabel.text, fixedLabel.gameObject.tag) = ("Level 3", "AntiTranslate");
+    }
+
+    static void DevMenu()
+    {
+        var canvas = Canvas();
+        var menu = Add<DevMenu>("DevMenu", canvas);
+        Button("CustomNeutron", canvas, menu.CustomNeutron);
+        Button("AppInfo", canvas, menu.AppInfo);
+        Button("ResourceViewer", canvas, menu.ResourceViewer);
     }
 
     static GameObject Inactive(GameObject go)
