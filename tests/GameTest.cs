@@ -82,6 +82,10 @@ public abstract class GameTest
 
     protected static T Find<T>(string name) => Find(name).GetComponent<T>();
 
+    /// <summary>The object's own text, else that of its child named "Text".</summary>
+    protected static Text Label(string name) =>
+        Find(name).GetComponent<Text>() ?? Find(name).transform.Cast<Transform>().First(c => c.name == "Text").GetComponent<Text>();
+
     protected static void Click(string name) => Click(Find(name));
 
     protected static void Click(GameObject button)

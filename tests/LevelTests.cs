@@ -15,8 +15,6 @@ public class LevelTests : GameTest
 {
     static NounLevelManager M => Camera.main.GetComponent<NounLevelManager>();
 
-    static Text Label(string name) => Find(name).GetComponent<Text>() ?? Find(name).transform.GetChild(0).GetComponent<Text>();
-
     static void Play(Mode mode, int index)
     {
         NounFlecheMap.Mode = mode;
@@ -80,7 +78,7 @@ public class LevelTests : GameTest
         Run(20, () => Logged("Sync premium levels !"));
         Click("PlayDaily");
         RunUntilScene("NounLevelsMap");
-        Assert.Equal(new[] { "1", "2" }, new[] { "Level0", "Level1" }.Select(b => Find(b).transform.GetChild(0).GetComponent<Text>().text));
+        Assert.Equal(new[] { "1", "2" }, new[] { "Level0", "Level1" }.Select(b => Label(b).text));
         Assert.Equal(0, Find<CanvasGroup>("Level2").alpha);
         Click("Level1");
         RunUntilScene("NounLevel");

@@ -13,7 +13,7 @@ public class MainMenuTests : GameTest
         Prefs.Set("Coins", 42);
         Boot(0.5f);
         Assert.Equal(("In main menu", "Idling"), (PresenceManager.Last.details, PresenceManager.Last.state));
-        Assert.Equal("42", Find("Coins").transform.GetChild(0).GetComponent<Text>().text);
+        Assert.Equal("42", Label("Coins").text);
         Assert.Equal("1.0.0", Find<Text>("VersionText").text);
         Assert.Null(Find("PremiumText"));
         Assert.All(Object.FindObjectsOfType<PlayableDirector>(), d => Assert.Equal(PlayState.Playing, d.state));

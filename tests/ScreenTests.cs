@@ -11,8 +11,6 @@ using Object = UnityEngine.Object;
 
 public class ScreenTests : GameTest
 {
-    static string TextOf(string name) => Find(name).transform.Cast<Transform>().First(c => c.name == "Text").GetComponent<Text>().text;
-
     [Fact]
     public void MainMenuButtonsOpenTheirScreens()
     {
@@ -37,15 +35,15 @@ public class ScreenTests : GameTest
     {
         Boot();
         Open("Dictionnary");
-        Assert.Equal(new[] { "bread", "water", "eat" }, new[] { "Card0", "Card1", "Card2" }.Select(TextOf));
+        Assert.Equal(new[] { "bread", "water", "eat" }, new[] { "Card0", "Card1", "Card2" }.Select(n => Label(n).text));
         Click("Previous");
-        Assert.Equal(new[] { "stone", "bread", "water" }, new[] { "Card0", "Card1", "Card2" }.Select(TextOf));
+        Assert.Equal(new[] { "stone", "bread", "water" }, new[] { "Card0", "Card1", "Card2" }.Select(n => Label(n).text));
         Assert.Equal(Hieroglyphic.LoadByID("stone").LoadSprite(), Find("Card0").transform.GetChild(1).GetComponent<Image>().sprite);
 
         Prefs.Set("Language", "german", true);
         Prefs.Set("owned-hieroglyphics", new List<string> { "reed", "sun", "eye" });
         Open("Dictionnary");
-        Assert.Equal(new[] { "Auge", "Sonne", "Auge" }, new[] { "Card0", "Card1", "Card2" }.Select(TextOf));
+        Assert.Equal(new[] { "Auge", "Sonne", "Auge" }, new[] { "Card0", "Card1", "Card2" }.Select(n => Label(n).text));
     }
 
     [Fact]
@@ -56,11 +54,11 @@ public class ScreenTests : GameTest
         Open("ObvitorPage");
         Assert.Equal("3", Find<Text>("Owned").text);
         Click("Buy");
-        Assert.Equal(("4", "110", 4), (Find<Text>("Owned").text, TextOf("Coins"), Prefs.Get("HintCount-OneCase", 0)));
-        Assert.Equal(new[] { "Enabled", "100", "100" }, new[] { "Track0", "Track1", "Track2" }.Select(TextOf));
+        Assert.Equal(("4", "110", 4), (Find<Text>("Owned").text, Label("Coins").text, Prefs.Get("HintCount-OneCase", 0)));
+        Assert.Equal(new[] { "Enabled", "100", "100" }, new[] { "Track0", "Track1", "Track2" }.Select(n => Label(n).text));
         Click("Track1");
-        Assert.Equal(new[] { "Owned", "Enabled", "100" }, new[] { "Track0", "Track1", "Track2" }.Select(TextOf));
-        Assert.Equal((1, true, "10"), (Prefs.Get("ActualMusic", 0), Prefs.Get("OwnsMusic-1", false), TextOf("Coins")));
+        Assert.Equal(new[] { "Owned", "Enabled", "100" }, new[] { "Track0", "Track1", "Track2" }.Select(n => Label(n).text));
+        Assert.Equal((1, true, "10"), (Prefs.Get("ActualMusic", 0), Prefs.Get("OwnsMusic-1", false), Label("Coins").text));
         Click("Track2");
         Click("Buy");
         Assert.NotNull(Find("NotEnough"));
@@ -69,7 +67,7 @@ public class ScreenTests : GameTest
         Click(Find("Track2").transform.GetChild(1).gameObject);
         Assert.Equal((TextureCache.Current.Musics[2], true), (Find<AudioSource>("Preview").clip, Find<AudioSource>("Preview").isPlaying));
         Click("PreviousTrack");
-        Assert.Equal(new[] { "100", "Owned", "Enabled" }, new[] { "Track0", "Track1", "Track2" }.Select(TextOf));
+        Assert.Equal(new[] { "100", "Owned", "Enabled" }, new[] { "Track0", "Track1", "Track2" }.Select(n => Label(n).text));
         Assert.Same(TextureCache.Current.MusicsIcons[5], Find("Track0").transform.GetChild(1).GetComponent<Image>().sprite);
 
         Click("MusicsTab");

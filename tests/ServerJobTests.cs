@@ -37,7 +37,7 @@ public class ServerJobTests : GameTest
         other["Coins"] = 99;
         Await(new PlayerPrefsSetter().Post(ApiMode.Release, other.ToString()));
         Run(10, () => Prefs.Get("Coins", 0) == 99);
-        Assert.Equal("99", Find("Coins").transform.GetChild(0).GetComponent<Text>().text);
+        Assert.Equal("99", Label("Coins").text);
 
         Server.SetPremium(pseudo);
         Run(10, () => Prefs.Get("Premium", false));
