@@ -107,6 +107,8 @@ public class LevelTests : GameTest
         Assert.Equal(("16", 1f, 0f), (Label("Level0").text, Find<CanvasGroup>("Level0").alpha, Find<CanvasGroup>("Level1").alpha));
         Assert.False(Find<Button>("Level1").interactable);
         Assert.Equal((1f, 0f), (Find<Image>("Left").color.a, Find<Image>("Right").color.a));
+        Click("Left");
+        Click("Right");
         Prefs.Set("Premium", true);
         Open("NounLevelsMap");
         Assert.Equal("16", Label("Level0").text);

@@ -35,7 +35,10 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent = null) where T : Object =>
             (T)(Object)EngineHost.Clone(original as GameObject, parent);
 
-        public static void Destroy(Object obj) => EngineHost.ToDestroy.Add(obj);
+        public static void Destroy(Object obj)
+        {
+            if (obj is not null) EngineHost.ToDestroy.Add(obj);
+        }
 
         public static void DontDestroyOnLoad(Object target)
         {
