@@ -37,7 +37,8 @@ public class DataSync : MonoBehaviour {
 			yield return new WaitForSeconds(5f);
 		} while (Prefs.Get("UserID", 0) == 0);
 		
-		// The list is then held in memory; only an emptied queue reloads it from storage.
+		// The list is then held in memory; an emptied queue and each successful push reload it from
+		// storage, so a score queued meanwhile stays behind the one that was pushed.
 		var toPush = Prefs.Get("cache_toPushToScoreboard", new List<RalviFen.ScoreBoardElement>(), true);
 
 		while (_syncing) {
@@ -53,6 +54,7 @@ public class DataSync : MonoBehaviour {
 				yield return StartCoroutine(scorePush.Post(RalviFen.ApiMode.Release, item));
 
 				if (scorePush.Result != null && scorePush.Result.Value) {
+					toPush = Prefs.Get("cache_toPushToScoreboard", new List<RalviFen.ScoreBoardElement>(), true);
 					toPush.RemoveAt(0);
 					Prefs.Set("cache_toPushToScoreboard", toPush, true);
 				}

@@ -61,13 +61,16 @@ public class ServerJobTests : GameTest
     [Fact]
     public void PendingScoresArePushedInOrderOutsideLevels()
     {
-        var scores = new List<ScoreBoardElement> { new() { Level = "Level 1", Score = 5, Stars = 1 }, new() { Level = "Level 2", Score = 7, Stars = 2 } };
+        var scores = new List<ScoreBoardElement> { new() { Level = "Level 1", Score = 5, Stars = 1 } };
         Prefs.Set("cache_toPushToScoreboard", scores, true);
         Boot();
         SignIn();
         var server = System.Environment.GetEnvironmentVariable("UNITY_STUB_SERVER");
         System.Environment.SetEnvironmentVariable("UNITY_STUB_SERVER", "http://127.0.0.1:" + FreePort());
         Run(8);
+        // Queued while the sync already holds the first one, as a win does.
+        scores.Add(new() { Level = "Level 2", Score = 7, Stars = 2 });
+        Prefs.Set("cache_toPushToScoreboard", scores, true);
         System.Environment.SetEnvironmentVariable("UNITY_STUB_SERVER", server);
         Assert.Equal(2, Prefs.Get<List<ScoreBoardElement>>("cache_toPushToScoreboard", null, true).Count);
         NounLevelManager.IsPlaying = true;
