@@ -54,6 +54,14 @@ namespace Noun
             return _currentLevel;
         }
 
+        /// <summary>
+        /// The unlock key of the next level, with "PM" for pair levels.
+        /// </summary>
+        public static string NextLevelKey()
+        {
+            return "isPlayable" + (_currentLevel.Type == 0 ? "" : "PM") + "-" + (CurrentIndex + 1);
+        }
+
 
         public readonly List<DragSlot> Slots = new List<DragSlot>();
         public readonly List<DragCard> Cards = new List<DragCard>();
@@ -272,7 +280,7 @@ namespace Noun
             else
             {
                 // Skip is removed when the next level is already playable.
-                if (BetterPlayerPrefs.Prefs.Get("isPlayable" + (_currentLevel.Type == 0 ? "" : "PM") + "-" + (CurrentIndex + 1), 0) == 1)
+                if (BetterPlayerPrefs.Prefs.Get(NextLevelKey(), 0) == 1)
                 {
                     Destroy(skipButton.gameObject);
                 }
@@ -956,8 +964,7 @@ namespace Noun
             if (CurrentIndex != -1)
             {
                 // Unlock key includes "PM" for pair levels.
-                BetterPlayerPrefs.Prefs.Set(
-                    "isPlayable" + (_currentLevel.Type == 0 ? "" : "PM") + "-" + (CurrentIndex + 1), 1);
+                BetterPlayerPrefs.Prefs.Set(NextLevelKey(), 1);
             }
 
 

@@ -13,7 +13,7 @@ namespace Noun
             // An index of -1 means no campaign level, so the skip button is left unwired.
             if (NounLevelManager.CurrentIndex == -1) return;
             // Skip is offered only when the next level is not yet unlocked.
-            if (BetterPlayerPrefs.Prefs.Get<int>(NextLevelKey()) == 1) return;
+            if (BetterPlayerPrefs.Prefs.Get<int>(NounLevelManager.NextLevelKey()) == 1) return;
             
             // Skipping costs 80 coins; the check is repeated on click because the balance can
             // change meanwhile.
@@ -37,19 +37,11 @@ namespace Noun
             GetComponent<CanvasGroup>().alpha = GetComponent<Button>().enabled ? 1 : 0;
         }
 
-        /// <summary>
-        /// The unlock key of the next level, with "PM" for pair levels.
-        /// </summary>
-        private static string NextLevelKey()
-        {
-            return "isPlayable" + (NounLevelManager.GetCurrentLevel().Type == 0 ? "" : "PM") + "-" + (NounLevelManager.CurrentIndex + 1);
-        }
-
         private IEnumerator NextLevel()
         {
             // The next level is unlocked before the scene reloads, so a reloaded SkipButton hides
             // itself.
-            BetterPlayerPrefs.Prefs.Set<int>(NextLevelKey(), 1);
+            BetterPlayerPrefs.Prefs.Set<int>(NounLevelManager.NextLevelKey(), 1);
             NounLevelManager.SetNextlevel((NounLevelManager.GetCurrentLevel().Type == 0 ? NounCampagne.Levels : NounPairMatch.Levels)[NounLevelManager.CurrentIndex+1], NounLevelManager.CurrentIndex + 1);
             yield return new WaitForSeconds(0.1f);
             SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
