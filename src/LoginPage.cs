@@ -13,7 +13,12 @@ public class LoginPage : MonoBehaviour {
 		SceneManager.LoadScene("Register");
 	}
 
+	private bool _loggingIn;
+
 	public void Login() {
+		// One login at a time; a failed one lets the next start.
+		if (_loggingIn) return;
+		_loggingIn = true;
 		StartCoroutine(Auth());
 	}
 
@@ -63,11 +68,12 @@ public class LoginPage : MonoBehaviour {
 
 		// Gestion de la connexion échouée
 		// Afficher mot de passe incorrect
+		_loggingIn = false;
 		falsePasswordText.SetActive(true);
 	}
 
 	void Update() {
-		// Enter starts a new login each press, even if one is already in progress.
+		// Enter logs in, as the button does.
 		if (Input.GetKeyDown(KeyCode.Return)) {
 			Login();
 		}

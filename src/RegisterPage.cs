@@ -16,8 +16,12 @@ public class RegisterPage : MonoBehaviour
     public InputField password;
     public GameObject falsePasswordText;
 
+    private bool _registering;
+
     public void Register()
     {
+        // One registration at a time; a refused one lets the next start.
+        if (_registering) return;
         // The checks run in order, and only the first failure is shown in the message text.
         if (!IsValidEmail(email.text))
         {
@@ -39,6 +43,7 @@ public class RegisterPage : MonoBehaviour
             falsePasswordText.SetActive(true);
             return;
         }
+        _registering = true;
         StartCoroutine(Reg());
     }
 
@@ -83,6 +88,7 @@ public class RegisterPage : MonoBehaviour
         }
         else
         {
+            _registering = false;
             falsePasswordText.GetComponent<Text>().text = Translator.Current.Translate("Username already exists");
             falsePasswordText.SetActive(true);
         }

@@ -188,6 +188,20 @@ public class LevelTests : GameTest
         Match("stone");
         Assert.False(stone.gameObject.activeSelf);
         Assert.Null(Find("WinPanel"));
+
+        // A card still selected when the level reloads goes with its scene.
+        Click(Object.FindObjectsOfType<PairText>().First(p => p.id == "sun").gameObject);
+        Click("Return");
+        Click("Replay");
+        stone = Object.FindObjectsOfType<PairHieroglyphic>().First(p => p.id == "stone");
+        Click(stone.gameObject);
+        Assert.Equal("highlighted", stone.GetComponent<Image>().sprite.name);
+        Click("Return");
+        Click("Replay");
+        var sun = Object.FindObjectsOfType<PairText>().First(p => p.id == "sun");
+        Click(sun.gameObject);
+        Assert.Equal("highlighted", sun.GetComponent<Image>().sprite.name);
+        Click(Object.FindObjectsOfType<PairHieroglyphic>().First(p => p.id == "sun").gameObject);
         MatchAll();
         Assert.NotNull(Find("WinPanel"));
         Assert.False(NounLevelManager.IsPlaying);
@@ -244,6 +258,15 @@ public class LevelTests : GameTest
         MatchAll();
         Run(1);
         Assert.Equal("Pair Match 2", Assert.Single(Prefs.Get<System.Collections.Generic.List<ScoreBoardElement>>("cache_toPushToScoreboard", null, true)).Level);
+
+        // A replay with more stars raises the level's stars, and total-stars only by those gained.
+        var total = Prefs.Get("total-stars", 0);
+        Play(Mode.PairMatch, 2);
+        EngineHost.Run(40, dt: 0.5f);
+        MatchAll();
+        Click("Replay");
+        MatchAll();
+        Assert.Equal((3, total + 3), (Prefs.Get("starsPM-2", 0), Prefs.Get("total-stars", 0)));
     }
 
     [Fact]
@@ -345,6 +368,10 @@ public class LevelTests : GameTest
         Assert.Equal((null, null), (Find("CleanCards"), Find("ShowText")));
         Click("OneCase");
         Assert.Equal((2, 2, 1), (Object.FindObjectsOfType<PairHieroglyphic>().Length, Object.FindObjectsOfType<PairText>().Length, Prefs.Get("HintCount-OneCase", 0)));
+        // A hint that takes the last pair wins the level, as a match does.
+        Match(Object.FindObjectsOfType<PairHieroglyphic>().First().id);
+        Click("OneCase");
+        Assert.NotNull(Find("WinPanel"));
     }
 
     [Fact]

@@ -946,13 +946,12 @@ namespace Noun
                     "stars" + (_currentLevel.Type == 0 ? "" : "PM") + "-" + CurrentIndex,
                     0) < stars)
                 {
-                    // A replay that earns more stars still adds them to total-stars but leaves the
-                    // per-level star key unchanged.
-                    if (!isAlreadyDone)
-                        BetterPlayerPrefs.Prefs.Set(
-                            "stars" + (_currentLevel.Type == 0 ? "" : "PM") + "-" + CurrentIndex, stars);
-                    BetterPlayerPrefs.Prefs.Set("total-stars",
-                        stars + BetterPlayerPrefs.Prefs.Get("total-stars", 0));
+                    // A replay that earns more stars raises the per-level star key, and total-stars
+                    // only by the stars gained.
+                    BetterPlayerPrefs.Prefs.Set("total-stars", stars + BetterPlayerPrefs.Prefs.Get("total-stars", 0)
+                        - BetterPlayerPrefs.Prefs.Get("stars" + (_currentLevel.Type == 0 ? "" : "PM") + "-" + CurrentIndex, 0));
+                    BetterPlayerPrefs.Prefs.Set(
+                        "stars" + (_currentLevel.Type == 0 ? "" : "PM") + "-" + CurrentIndex, stars);
                 }
             }
             else if (BetterPlayerPrefs.Prefs.Get("stars-" + _currentLevel.Name, 0) < stars)

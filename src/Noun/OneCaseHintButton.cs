@@ -44,9 +44,8 @@ namespace Noun
                             return;
                         }
                         
-                        // Next's upper bound is exclusive, so with 3 unsolved slots only indexes 0
-                        // and 1 can be picked.
-                        var slot = other[new Random().Next(0, other.Count - 1)];
+                        // Next's upper bound is exclusive, so any unsolved slot can be picked.
+                        var slot = other[new Random().Next(0, other.Count)];
                         _manager.SolveSlot(slot);
                         
                         other = _manager.Slots.Where(s => !s.IsCorrect()).ToList();
@@ -55,15 +54,16 @@ namespace Noun
                         break;
                     case NounLevelType.Match:
                         var match = FindObjectsOfType<PairHieroglyphic>(false);
-                        // With 4 visible hieroglyphs this picks an index from 0 to 2; the
-                        // exclusive bound leaves the last one out.
-                        var index = new Random().Next(match.Length - 1);
+                        // With 4 visible hieroglyphs this picks an index from 0 to 3.
+                        var index = new Random().Next(match.Length);
                         FindObjectsOfType<PairText>()
                             .Where(c => c.id == match[index].id)
                             .Select(c => c.gameObject)
                             .First()
                             .SetActive(false);
                         match[index].gameObject.SetActive(false);
+                        // As after a match, hiding the last pair wins the level.
+                        _manager.CheckForWin();
                         
                         break;
                 }

@@ -40,7 +40,7 @@ namespace Noun
             GetComponent<Button>().onClick.AddListener(() =>
             {
                 // With no text selected, this click only moves the highlight to this hieroglyph.
-                if (PairText.Current is null)
+                if (PairText.Current == null)
                 {
                     if (Current != null) Current.Highlight(false);
                     Highlight(true);

@@ -39,7 +39,7 @@ namespace Noun
             {
                 // With no hieroglyph selected, this click only moves the highlight to this text
                 // card.
-                if (PairHieroglyphic.Current is null)
+                if (PairHieroglyphic.Current == null)
                 {
                     if (Current != null) Current.Highlight(false);
                     Highlight(true);
