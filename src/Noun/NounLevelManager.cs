@@ -942,16 +942,14 @@ namespace Noun
             // if is the campaigne, not a random level
             if (CurrentIndex != -1)
             {
-                if (BetterPlayerPrefs.Prefs.Get(
-                    "stars" + (_currentLevel.Type == 0 ? "" : "PM") + "-" + CurrentIndex,
-                    0) < stars)
+                var starsKey = "stars" + (_currentLevel.Type == 0 ? "" : "PM") + "-" + CurrentIndex;
+                if (BetterPlayerPrefs.Prefs.Get(starsKey, 0) < stars)
                 {
                     // A replay that earns more stars raises the per-level star key, and total-stars
                     // only by the stars gained.
-                    BetterPlayerPrefs.Prefs.Set("total-stars", stars + BetterPlayerPrefs.Prefs.Get("total-stars", 0)
-                        - BetterPlayerPrefs.Prefs.Get("stars" + (_currentLevel.Type == 0 ? "" : "PM") + "-" + CurrentIndex, 0));
-                    BetterPlayerPrefs.Prefs.Set(
-                        "stars" + (_currentLevel.Type == 0 ? "" : "PM") + "-" + CurrentIndex, stars);
+                    BetterPlayerPrefs.Prefs.Set("total-stars",
+                        stars + BetterPlayerPrefs.Prefs.Get("total-stars", 0) - BetterPlayerPrefs.Prefs.Get(starsKey, 0));
+                    BetterPlayerPrefs.Prefs.Set(starsKey, stars);
                 }
             }
             else if (BetterPlayerPrefs.Prefs.Get("stars-" + _currentLevel.Name, 0) < stars)
