@@ -100,18 +100,18 @@ public class DataSync : MonoBehaviour {
 			if (Prefs.Get("cache_LastPremiumLevels", DateTime.Today, true).Year != DateTime.Now.Year
 			    || Prefs.Get("cache_LastPremiumLevels", DateTime.Today, true).DayOfYear != DateTime.Now.DayOfYear
 			    || (Prefs.Get<SolrarixLevel[]>("cache_PremiumLevels", null, true) == null && Prefs.Get("Premium", false))) {
-				var dailyLevelReq = new RalviFen.PremiumLevels();
-				yield return StartCoroutine(dailyLevelReq.Get(RalviFen.ApiMode.Release));
+				var premiumLevelsReq = new RalviFen.PremiumLevels();
+				yield return StartCoroutine(premiumLevelsReq.Get(RalviFen.ApiMode.Release));
 				
 				// Turns a name like "Daily 12" into "12".
-				for (var i = 0; i < dailyLevelReq.Result.Length; i++) {
-					dailyLevelReq.Result[i].DisplayName = dailyLevelReq.Result[i].Name
+				for (var i = 0; i < premiumLevelsReq.Result.Length; i++) {
+					premiumLevelsReq.Result[i].DisplayName = premiumLevelsReq.Result[i].Name
 						.Replace("Daily", "")
 						.Replace(" ", "");
 				}
 				
 				Prefs.Set("cache_LastPremiumLevels", DateTime.Now, true);
-				Prefs.Set("cache_PremiumLevels", dailyLevelReq.Result, true);
+				Prefs.Set("cache_PremiumLevels", premiumLevelsReq.Result, true);
 				print("Sync premium levels !");
 			}
 

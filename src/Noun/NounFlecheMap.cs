@@ -20,7 +20,7 @@ namespace Noun
         }
 
         public NounLevelButton[] levelsButtons;
-        private const int PageCount = 15;
+        private const int LevelsPerPage = 15;
 
         public Direction direction;
 
@@ -75,9 +75,9 @@ namespace Noun
             {
                 // Last page index: 30 levels gives 1, 31 levels gives 2. With no levels the result
                 // is -1, so the right arrow stays hidden.
-                if (NounLevelButton.CurrentPage >= (levels.Length % PageCount == 0
-                    ? levels.Length / PageCount - 1
-                    : (levels.Length - levels.Length % PageCount) / PageCount))
+                if (NounLevelButton.CurrentPage >= (levels.Length % LevelsPerPage == 0
+                    ? levels.Length / LevelsPerPage - 1
+                    : (levels.Length - levels.Length % LevelsPerPage) / LevelsPerPage))
                 {
                     // Hidden by zero alpha, not disabled; with no listener the click does nothing.
                     GetComponent<Image>().color = new Color(1, 1, 1, 0);
@@ -100,7 +100,7 @@ namespace Noun
                 // them; page 2 shows levels 30 to 44.
                 for (int i = 0; i < levelsButtons.Length; i++)
                 {
-                    levelsButtons[i].Init(i + PageCount * NounLevelButton.CurrentPage, Mode);
+                    levelsButtons[i].Init(i + LevelsPerPage * NounLevelButton.CurrentPage, Mode);
                 }
             }
             else if (direction == Direction.Gauche)

@@ -43,11 +43,11 @@ namespace Noun
             // The first campaign and pair-match levels are always unlocked.
             Prefs.Set("isPlayable-0", 1);
             Prefs.Set("isPlayablePM-0", 1);
-            SolrarixLevel[] perfectlyEqualsLevelInstanceValuesList = { };
+            SolrarixLevel[] levels = { };
             switch (mode)
             {
                 case NounFlecheMap.LevelsMode.Campagne:
-                    perfectlyEqualsLevelInstanceValuesList = NounCampagne.Levels;
+                    levels = NounCampagne.Levels;
                     _stars = Prefs.Get("stars-" + id, 0);
                     // Beta and Candidate builds and premium players unlock every level.
                     _isPlayable = Prefs.Get("isPlayable-" + id, 0) != 0 ||
@@ -56,7 +56,7 @@ namespace Noun
                                 Prefs.Get("Premium", false);
                     break;
                 case NounFlecheMap.LevelsMode.PairMatch:
-                    perfectlyEqualsLevelInstanceValuesList = NounPairMatch.Levels;
+                    levels = NounPairMatch.Levels;
                     _stars = Prefs.Get("starsPM-" + id, 0);
                     _isPlayable = Prefs.Get("isPlayablePM-" + id, 0) != 0 ||
                                 Application.version.Contains("Beta") ||
@@ -64,12 +64,12 @@ namespace Noun
                                 Prefs.Get("Premium", false);
                     break;
                 case NounFlecheMap.LevelsMode.PremiumDaily:
-                    perfectlyEqualsLevelInstanceValuesList =
+                    levels =
                         Prefs.Get("cache_PremiumLevels", Array.Empty<SolrarixLevel>(), true);
                     // Daily levels store stars by level name, not index, since the cached list can
                     // change.
-                    _stars = id < perfectlyEqualsLevelInstanceValuesList.Length
-                        ? Prefs.Get("stars-" + perfectlyEqualsLevelInstanceValuesList[id].Name, 0)
+                    _stars = id < levels.Length
+                        ? Prefs.Get("stars-" + levels[id].Name, 0)
                         : 0;
                     _isPlayable = true;
                     break;
@@ -118,29 +118,29 @@ namespace Noun
                 case NounFlecheMap.LevelsMode.Campagne:
                     GetComponent<Button>().onClick.AddListener(() =>
                     {
-                        if (!_canClick || id >= perfectlyEqualsLevelInstanceValuesList.Length) return;
+                        if (!_canClick || id >= levels.Length) return;
                         _canClick = false;
-                        NounLevelManager.SetNextlevel(perfectlyEqualsLevelInstanceValuesList[id], id);
+                        NounLevelManager.SetNextlevel(levels[id], id);
                         SceneManager.LoadScene("NounLevel");
                     });
                     break;
                 case NounFlecheMap.LevelsMode.PairMatch:
                     GetComponent<Button>().onClick.AddListener(() =>
                     {
-                        if (!_canClick || id >= perfectlyEqualsLevelInstanceValuesList.Length) return;
+                        if (!_canClick || id >= levels.Length) return;
                         _canClick = false;
-                        NounLevelManager.SetNextlevel(perfectlyEqualsLevelInstanceValuesList[id], id);
+                        NounLevelManager.SetNextlevel(levels[id], id);
                         SceneManager.LoadScene("NounLevel");
                     });
                     break;
                 default:
                     GetComponent<Button>().onClick.AddListener(() =>
                     {
-                        if (!_canClick || id >= perfectlyEqualsLevelInstanceValuesList.Length) return;
+                        if (!_canClick || id >= levels.Length) return;
                         _canClick = false;
                         // Daily levels pass -1 as the index, since they have no place in the
                         // campaign order.
-                        NounLevelManager.SetNextlevel(perfectlyEqualsLevelInstanceValuesList[id], -1);
+                        NounLevelManager.SetNextlevel(levels[id], -1);
                         SceneManager.LoadScene("NounLevel");
                     });
                     break;
@@ -150,10 +150,10 @@ namespace Noun
             // Buttons past the end of the list are disabled, lose their animator and are made
             // fully transparent.
             GetComponent<Button>().interactable =
-                GetComponent<Button>().interactable && id < perfectlyEqualsLevelInstanceValuesList.Length;
-            if (id >= perfectlyEqualsLevelInstanceValuesList.Length)
+                GetComponent<Button>().interactable && id < levels.Length;
+            if (id >= levels.Length)
                 Destroy(GetComponent<Animator>());
-            GetComponent<CanvasGroup>().alpha = id < perfectlyEqualsLevelInstanceValuesList.Length ? 1 : 0;
+            GetComponent<CanvasGroup>().alpha = id < levels.Length ? 1 : 0;
         }
     }
 }

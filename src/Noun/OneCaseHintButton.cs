@@ -35,21 +35,21 @@ namespace Noun
                 switch (NounLevelManager.GetCurrentLevel().Type)
                 {
                     case NounLevelType.Slider:
-                        var other = _manager.Slots.Where(s => !s.IsCorrect()).ToList();
+                        var wrongSlots = _manager.Slots.Where(s => !s.IsCorrect()).ToList();
                         // When one or no slots are still wrong the hint is refused, so it never
                         // solves the last slot for the player.
-                        if (other.Count <= 1)
+                        if (wrongSlots.Count <= 1)
                         {
                             _button.interactable = false; 
                             return;
                         }
                         
                         // Next's upper bound is exclusive, so any unsolved slot can be picked.
-                        var slot = other[new Random().Next(0, other.Count)];
+                        var slot = wrongSlots[new Random().Next(0, wrongSlots.Count)];
                         _manager.SolveSlot(slot);
                         
-                        other = _manager.Slots.Where(s => !s.IsCorrect()).ToList();
-                        if(other.Count == 0) _button.interactable = false;
+                        wrongSlots = _manager.Slots.Where(s => !s.IsCorrect()).ToList();
+                        if(wrongSlots.Count == 0) _button.interactable = false;
 
                         break;
                     case NounLevelType.Match:

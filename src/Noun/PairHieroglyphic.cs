@@ -111,12 +111,12 @@ namespace Noun
 
         public void Reload()
         {
-            var name = Hieroglyphic.LoadByID(id);
+            var hieroglyphic = Hieroglyphic.LoadByID(id);
             // Unknown ids keep whatever sprite the prefab already had.
-            if (name == null) return;
+            if (hieroglyphic == null) return;
             foreach (Transform child in transform)
             {
-                if (child.name == "Image") child.GetComponent<Image>().sprite = name.LoadSprite();
+                if (child.name == "Image") child.GetComponent<Image>().sprite = hieroglyphic.LoadSprite();
             }
         }
     }

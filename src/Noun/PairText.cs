@@ -110,14 +110,14 @@ namespace Noun
 
         public void Reload()
         {
-            var name = Hieroglyphic.LoadByID(id);
-            if (name == null) return;
+            var hieroglyphic = Hieroglyphic.LoadByID(id);
+            if (hieroglyphic == null) return;
             foreach (Transform child in transform)
             {
                 if (child.name != "Text") continue;
                 // The label uses the name for the current language; an unknown id leaves the
                 // prefab text as it is.
-                child.GetComponent<Text>().text = name.Names[DranoNex.LanguageHelper.CurrentLanguage];
+                child.GetComponent<Text>().text = hieroglyphic.Names[DranoNex.LanguageHelper.CurrentLanguage];
             }
         }
     }

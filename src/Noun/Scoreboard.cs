@@ -46,23 +46,23 @@ namespace Noun
                 {
                     leaderboardElements[i].SetActive(true);
 
-                    foreach (Transform transformType in leaderboardElements[i].transform)
+                    foreach (Transform child in leaderboardElements[i].transform)
                     {
-                        switch (transformType.name)
+                        switch (child.name)
                         {
                             case "Avatar":
-                                var img = transformType.GetComponent<Image>();
+                                var img = child.GetComponent<Image>();
                                 // Avatars load on their own coroutines, so rows fill in before
                                 // their images arrive.
                                 StartCoroutine(SetSpriteFromApi(img, list[i].UserID));
                                 break;
                             case "Pseudo":
-                                var txt1 = transformType.gameObject.GetComponent<Text>();
-                                txt1.text = Translator.Current.Translate(list[i].Pseudo);
+                                var pseudoText = child.gameObject.GetComponent<Text>();
+                                pseudoText.text = Translator.Current.Translate(list[i].Pseudo);
                                 break;
                             case "Score":
-                                var txt = transformType.gameObject.GetComponent<Text>();
-                                txt.text = Translator.Current.Translate((list[i].Score).ToString());
+                                var scoreText = child.gameObject.GetComponent<Text>();
+                                scoreText.text = Translator.Current.Translate((list[i].Score).ToString());
                                 break;
                         }
                     }
