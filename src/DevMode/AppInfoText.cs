@@ -1,3 +1,4 @@
+using Noun;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,17 +9,17 @@ namespace DevMode
         // Start is called before the first frame update
         void Start()
         {
-            // Shows build, account and device details; the three kernel lines are fixed text, not
-            // read at runtime.
+            // Shows build, account and device details; the three kernel lines are those of
+            // NounLevelManager.
             GetComponent<Text>().text =
                 $"\n Name : {Application.productName}" +
                 $"\n Editor : {Application.companyName}" +
                 $"\n Version : {Application.version}" +
                 $"\n Unity Version : {Application.unityVersion}" +
                 $"\n System language : {Application.systemLanguage}" +
-                $"\n Solrarix kernel : Noun" +
-                $"\n Kernel version : Noun 2.1" +
-                $"\n Kernel version code : {12}" +
+                $"\n Solrarix kernel : {NounLevelManager.KernelName}" +
+                $"\n Kernel version : {NounLevelManager.KernelDisplayVersion}" +
+                $"\n Kernel version code : {NounLevelManager.KernelVersion}" +
                 $"\n Skins count : {GetResourceCount("Skins", "/-")}" +
                 $"\n Backgrounds count : {GetResourceCount("BGs")}" +
                 $"\n Musics count : {GetResourceCount("Musics")}" +

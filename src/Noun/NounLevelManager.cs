@@ -59,7 +59,7 @@ namespace Noun
         /// </summary>
         public static string NextLevelKey()
         {
-            return "isPlayable" + (_currentLevel.Type == 0 ? "" : "PM") + "-" + (CurrentIndex + 1);
+            return "isPlayable" + (_currentLevel.Type == NounLevelType.Slider ? "" : "PM") + "-" + (CurrentIndex + 1);
         }
 
 
@@ -226,11 +226,11 @@ namespace Noun
 
             switch (_currentLevel.Type)
             {
-                case 0:
+                case NounLevelType.Slider:
                     task.text = "Fill in the gaps with hieroglyphics";
                     InitType0();
                     break;
-                case 1:
+                case NounLevelType.Match:
                     task.text = "Select each hieroglyphic with its meaning";
                     if (_currentLevel.CanUseHints)
                     {
@@ -271,7 +271,7 @@ namespace Noun
             // No next-level buttons for unindexed levels or the last level of its list; the list
             // is picked by type.
             if (CurrentIndex == -1 || CurrentIndex + 1
-                >= (_currentLevel.Type == 0 ? NounCampagne.Levels : NounPairMatch.Levels).Length
+                >= (_currentLevel.Type == NounLevelType.Slider ? NounCampagne.Levels : NounPairMatch.Levels).Length
             )
             {
                 Destroy(nextLevelButton.gameObject);
@@ -288,7 +288,7 @@ namespace Noun
                 nextLevelButton.gameObject.SetActive(true);
                 nextLevelButton.onClick.AddListener(() =>
                 {
-                    SetNextlevel((_currentLevel.Type == 0 ? NounCampagne.Levels : NounPairMatch.Levels)[CurrentIndex + 1],
+                    SetNextlevel((_currentLevel.Type == NounLevelType.Slider ? NounCampagne.Levels : NounPairMatch.Levels)[CurrentIndex + 1],
                         CurrentIndex + 1);
                     // An interstitial ad is shown on every other next-level press, counted by
                     // WinMenu.PlayIndex.
@@ -680,8 +680,8 @@ namespace Noun
                 cM.transform.localScale = new Vector3(0.25f + ((1 * i) / steps) * 0.25f,
                     0.25f + ((1 * i) / steps) * 0.25f, 1);
 
-                cM.GetComponent<CanvasGroup>().alpha = i * 1f / 25;
-                cLeft.GetComponent<CanvasGroup>().alpha = 1 - i * 1f / 25;
+                cM.GetComponent<CanvasGroup>().alpha = i * 1f / steps;
+                cLeft.GetComponent<CanvasGroup>().alpha = 1 - i * 1f / steps;
 
                 yield return new WaitForEndOfFrame();
             }
@@ -849,7 +849,7 @@ namespace Noun
             // completed before this win.
             bool isAlreadyDone =
                 BetterPlayerPrefs.Prefs.Has<int>(
-                    "stars" + (_currentLevel.Type == 0 ? "" : "PM") + "-" + CurrentIndex);
+                    "stars" + (_currentLevel.Type == NounLevelType.Slider ? "" : "PM") + "-" + CurrentIndex);
 
             BetterPlayerPrefs.Prefs.Set(_currentLevel.Name + "-tries", 0, true);
 
@@ -895,9 +895,8 @@ namespace Noun
                 switch (panel.name)
                 {
                     case "Time":
-                        int t = timeSeconds;
                         panel.gameObject.GetComponent<Text>().text =
-                            "Time : " + (((t - t % 60) / 60).ToString("D2") + ":" + (t % 60).ToString("D2"))
+                            "Time : " + (((timeSeconds - timeSeconds % 60) / 60).ToString("D2") + ":" + (timeSeconds % 60).ToString("D2"))
                                 .Replace("0", "O");
 
                         break;
@@ -942,7 +941,7 @@ namespace Noun
             // if is the campaigne, not a random level
             if (CurrentIndex != -1)
             {
-                var starsKey = "stars" + (_currentLevel.Type == 0 ? "" : "PM") + "-" + CurrentIndex;
+                var starsKey = "stars" + (_currentLevel.Type == NounLevelType.Slider ? "" : "PM") + "-" + CurrentIndex;
                 if (BetterPlayerPrefs.Prefs.Get(starsKey, 0) < stars)
                 {
                     // A replay that earns more stars raises the per-level star key, and total-stars

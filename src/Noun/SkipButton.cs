@@ -42,7 +42,7 @@ namespace Noun
             // The next level is unlocked before the scene reloads, so a reloaded SkipButton hides
             // itself.
             BetterPlayerPrefs.Prefs.Set<int>(NounLevelManager.NextLevelKey(), 1);
-            NounLevelManager.SetNextlevel((NounLevelManager.GetCurrentLevel().Type == 0 ? NounCampagne.Levels : NounPairMatch.Levels)[NounLevelManager.CurrentIndex+1], NounLevelManager.CurrentIndex + 1);
+            NounLevelManager.SetNextlevel((NounLevelManager.GetCurrentLevel().Type == NounLevelType.Slider ? NounCampagne.Levels : NounPairMatch.Levels)[NounLevelManager.CurrentIndex+1], NounLevelManager.CurrentIndex + 1);
             yield return new WaitForSeconds(0.1f);
             SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
         }
