@@ -16,7 +16,7 @@ namespace DranoNex
         {
             LanguageHelper.ReloadLanguage();
             string cl = LanguageHelper.CurrentLanguage;
-            TextAsset ta = Resources.Load("Translates/" + cl) as TextAsset;
+            TextAsset ta = Resources.Load<TextAsset>("Translates/" + cl);
             // If no table exists for the language, Current keeps its earlier value, which is null
             // on first load.
             if (ta != null)

@@ -42,7 +42,7 @@ namespace  RalviFen
                 // Success requires no failure text and exactly 50 characters; any other body gives
                 // false with Token left null.
                 Result = !response.Contains("Authentificationfailed!") && response.Length == 50;
-                if ((bool) Result) Token = response;
+                if (Result.Value) Token = response;
             } 
             
             yield return new WaitForSeconds(0.01f);
