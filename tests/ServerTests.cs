@@ -11,7 +11,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class ServerJobTests : GameTest
+public class ServerTests : GameTest
 {
     static string ServerPrefs()
     {
